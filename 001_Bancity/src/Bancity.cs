@@ -39,6 +39,10 @@ namespace Bancity
         {
             get { return new Version(1, 0, 0, 0); }
         }
+
+        public Bancity(Main game) : base(game)
+        {
+        }
         /// <summary>
         /// Registration is tied to this instance so that Dispose can remove the same handler;
         /// without this call Update is never run.
