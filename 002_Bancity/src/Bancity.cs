@@ -107,10 +107,8 @@ namespace Bancity
             else
             {
                 args.Player.SendInfoMessage(Area + $"添加成功!");
-                // This path is under the application base directory, while Initialize and OnJoin
-                // use the relative "Bancity.txt"; they are the same file only when the working
-                // directory equals the base directory.
-                string filepath = AppDomain.CurrentDomain.BaseDirectory + @"Bancity.txt";
+                // The same relative "Bancity.txt" that Initialize creates and OnJoin reads.
+                string filepath = @"Bancity.txt";
                 if (!File.Exists(filepath))
                 {
                     FileStream fs = File.Create(filepath);
@@ -136,14 +134,13 @@ namespace Bancity
             }
             else
             {
-                // This is a substring test on the whole file, not a per-line match, so any listed
-                // text containing Area (or a shorter Area inside a longer entry) counts as
-                // blocked.
-                int baningip = baned.IndexOf(Area);
+                // Each line holds one or more cities joined by commas; Area must equal one of them,
+                // as the player's IP must equal one in the whitelist.
+                int baningip = Array.IndexOf(baned.Split(new[] { '\n', ',' }, StringSplitOptions.TrimEntries), Area);
                 if (baningip != -1)
                 {
                     string whiteip = File.ReadAllText(@"Bancity-whitelist.txt", Encoding.UTF8);//设置白名单文件结构 城市IP
-                    int whiteadd = whiteip.IndexOf(player.IP);
+                    int whiteadd = Array.IndexOf(whiteip.Split(new[] { '\n', ',' }, StringSplitOptions.TrimEntries), player.IP);
                     if (whiteadd == -1)
                     {
                         player.SendData(PacketTypes.Disconnect, "你所在的城市已被列入黑名单城市，如果误封请联系服主添加白名单");

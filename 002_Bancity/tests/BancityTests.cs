@@ -86,6 +86,24 @@ namespace Bancity.Tests
             Assert.Equal("北京市,广州市" + Environment.NewLine, File.ReadAllText("Bancity.txt"));
         }
 
+        // A server run from another folder keeps its files there: the ban must reach the join check.
+        [Fact]
+        public void CommandFromOtherWorkingDirectoryBansCityForJoin()
+        {
+            plugin.Dispose();
+            Commands.ChatCommands.Clear();
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            File.Copy("ip2region.xdb", Path.Combine(folder, "ip2region.xdb"));
+            Directory.SetCurrentDirectory(folder);
+            plugin.Initialize();
+            TShock.Join(0, "alice", "198.51.100.20");
+            Run("/bancity alice");
+            TShock.Join(1, "alice2", "198.51.100.7");
+            Assert.Null(TShock.Players[1]);
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            Directory.Delete(folder, true);
+        }
+
         [Theory]
         [InlineData("dave", "现在无法封禁该玩家的城市，因为没有对该玩家IP的记录。")]
         [InlineData("nobody", "无法封禁，目标玩家不存在！")]
@@ -97,22 +115,28 @@ namespace Bancity.Tests
             Assert.Equal("", File.ReadAllText("Bancity.txt"));
         }
 
-        [Fact]
-        public void JoinFromListedCityDisconnects()
+        // The second case lists the city among others and whitelists an IP that only starts with the player's.
+        [Theory]
+        [InlineData("广州市\n", "")]
+        [InlineData("北京市,广州市\r\n", "203.0.113.95\n")]
+        public void JoinFromListedCityDisconnects(string banned, string white)
         {
-            File.WriteAllText("Bancity.txt", "广州市\n");
+            File.WriteAllText("Bancity.txt", banned);
+            File.WriteAllText("Bancity-whitelist.txt", white);
             TShock.Join(0, "erin", "203.0.113.9");
             Assert.Null(TShock.Players[0]);
             Assert.Contains("erin disconnected: 你所在的城市已被列入黑名单城市，如果误封请联系服主添加白名单", console.ToString());
         }
 
+        // The last case lists a text that only holds the player's city, 北京市.
         [Theory]
-        [InlineData("203.0.113.9", "白名单玩家，已允许加入")]
-        [InlineData("192.0.2.7", "")]
-        [InlineData("10.0.0.1", "[Bancity] IP数据库中没有该玩家的IP段")]
-        public void JoinOfWhitelistedUnlistedOrUnknownPlayerStays(string ip, string said)
+        [InlineData("203.0.113.9", "白名单玩家，已允许加入", "广州市\n")]
+        [InlineData("192.0.2.7", "", "广州市\n")]
+        [InlineData("10.0.0.1", "[Bancity] IP数据库中没有该玩家的IP段", "广州市\n")]
+        [InlineData("192.0.2.7", "", "北京市海淀区\n")]
+        public void JoinOfWhitelistedUnlistedOrUnknownPlayerStays(string ip, string said, string banned)
         {
-            File.WriteAllText("Bancity.txt", "广州市\n");
+            File.WriteAllText("Bancity.txt", banned);
             File.WriteAllText("Bancity-whitelist.txt", "203.0.113.9\n");
             TShock.Join(0, "frank", ip);
             Assert.NotNull(TShock.Players[0]);
