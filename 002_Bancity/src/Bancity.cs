@@ -59,9 +59,9 @@ namespace Bancity
                 return;
             }
             var playerName = args.Parameters[0];
-            var player = TSPlayer.FindByNameOrID(playerName);
+            var players = TSPlayer.FindByNameOrID(playerName);
             List<string> ipList = new List<string>();
-            if (player.Count == 0)
+            if (players.Count == 0)
             {
                 //添加封禁离线玩家
                 UserAccount account = TShock.UserAccounts.GetUserAccountByName(playerName);
@@ -87,11 +87,10 @@ namespace Bancity
             else
             {
                 //添加封禁当前玩家
-                ipList.Add(player[0].IP);
+                ipList.Add(players[0].IP);
                 // The online player is kicked before the city lookup, so they are disconnected
                 // even when no city is found.
-                TSPlayer p = player[0];//自动踢出
-                p.Disconnect("你所在的城市已被列入黑名单城市");
+                players[0].Disconnect("你所在的城市已被列入黑名单城市");//自动踢出
             }
             // For an offline account every known IP is looked up, so Area can hold several cities
             // joined by commas; a fresh Searcher opens the xdb file for each IP, and field 3 of
@@ -115,9 +114,9 @@ namespace Bancity
                     fs.Close();
                     fs.Dispose();
                 }
-                using (StreamWriter model = new StreamWriter(filepath, true))//写入城市IP段
+                using (StreamWriter writer = new StreamWriter(filepath, true))//写入城市IP段
                 {
-                    model.WriteLine(Area);
+                    writer.WriteLine(Area);
                 }
             }
         }
@@ -136,12 +135,12 @@ namespace Bancity
             {
                 // Each line holds one or more cities joined by commas; Area must equal one of them,
                 // as the player's IP must equal one in the whitelist.
-                int baningip = Array.IndexOf(baned.Split(new[] { '\n', ',' }, StringSplitOptions.TrimEntries), Area);
-                if (baningip != -1)
+                int bannedCityIndex = Array.IndexOf(baned.Split(new[] { '\n', ',' }, StringSplitOptions.TrimEntries), Area);
+                if (bannedCityIndex != -1)
                 {
                     string whiteip = File.ReadAllText(@"Bancity-whitelist.txt", Encoding.UTF8);//设置白名单文件结构 城市IP
-                    int whiteadd = Array.IndexOf(whiteip.Split(new[] { '\n', ',' }, StringSplitOptions.TrimEntries), player.IP);
-                    if (whiteadd == -1)
+                    int whitelistIndex = Array.IndexOf(whiteip.Split(new[] { '\n', ',' }, StringSplitOptions.TrimEntries), player.IP);
+                    if (whitelistIndex == -1)
                     {
                         player.SendData(PacketTypes.Disconnect, "你所在的城市已被列入黑名单城市，如果误封请联系服主添加白名单");
                     }
